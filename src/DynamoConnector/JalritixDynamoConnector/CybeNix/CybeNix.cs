@@ -93,7 +93,7 @@ namespace CybeNix
                     int hPosition = width - (int)Math.Floor(MARGIN * 2.85);
                     int newVPosition = vPosition + (int)Math.Floor(MARGIN * 2.85);
 
-                    iTextSharp.text.Font FONT = new iTextSharp.text.Font(iTextSharp.text.Font.FontFamily.HELVETICA, 8);
+                    iTextSharp.text.Font FONT = new iTextSharp.text.Font(iTextSharp.text.Font.HELVETICA, 8);
 
                     ColumnText.ShowTextAligned(cb, Element.ALIGN_RIGHT, new Phrase(i.ToString() + " / " + n.ToString(), FONT), hPosition, newVPosition, 0);
                 }
