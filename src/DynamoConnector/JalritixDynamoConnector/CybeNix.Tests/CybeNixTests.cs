@@ -33,7 +33,9 @@ public class CybeNixTests
     public void WritesPageNumbersAtBottomRight()
     {
         string output = Path.GetTempFileName();
-        Assert.Equal(0, Run("0", MakePdf(3), output, "10").Code);
+        // paths written with Windows separators, as the calling program passes them
+        string input = MakePdf(3).Replace(Path.DirectorySeparatorChar, '\\');
+        Assert.Equal(0, Run("0", input, output.Replace(Path.DirectorySeparatorChar, '\\'), "10").Code);
 
         var reader = new PdfReader(output);
         Assert.Equal(3, reader.NumberOfPages);

@@ -48,9 +48,9 @@ namespace CybeNix
             // ACTION 0 - write page numbers
             if (actionCode == 0)
             {
-                string INPUT_PDF_PATH = args[1].ToString().Replace('\\', ' ');
+                string INPUT_PDF_PATH = args[1].ToString().Replace('\\', Path.DirectorySeparatorChar);
 
-                string OUTPUT_PDF_PATH = args[2].ToString().Replace('\\', ' ');
+                string OUTPUT_PDF_PATH = args[2].ToString().Replace('\\', Path.DirectorySeparatorChar);
 
                 Console.WriteLine("The parsed input path is: " + INPUT_PDF_PATH);
                 Console.WriteLine("The parsed output path is: " + OUTPUT_PDF_PATH);
