@@ -43,14 +43,14 @@ namespace CybeNix
                 Environment.Exit(-1);
             }
 
-            byte actionCode = byte.Parse(args[0].ToString());
+            byte actionCode = byte.Parse(args[0]);
 
             // ACTION 0 - write page numbers
             if (actionCode == 0)
             {
-                string INPUT_PDF_PATH = args[1].ToString().Replace('\\', Path.DirectorySeparatorChar);
+                string INPUT_PDF_PATH = args[1].Replace('\\', Path.DirectorySeparatorChar);
 
-                string OUTPUT_PDF_PATH = args[2].ToString().Replace('\\', Path.DirectorySeparatorChar);
+                string OUTPUT_PDF_PATH = args[2].Replace('\\', Path.DirectorySeparatorChar);
 
                 Console.WriteLine("The parsed input path is: " + INPUT_PDF_PATH);
                 Console.WriteLine("The parsed output path is: " + OUTPUT_PDF_PATH);
